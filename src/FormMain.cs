@@ -231,9 +231,6 @@ namespace SetVolume
 		private void LoadImageMute(object state)
 		{
 			Stream iconStream = assembly.GetManifestResourceStream("SetVolume.Resources.0.png");
-			MemoryStream ms = (MemoryStream) iconStream;
-			byte[] byteArray = ms.GetBuffer();
-			int length = (int) ms.Length;
 			// The Bitmap reads from the resource stream, and the stream is kept alive with the
 			// image.
 			imageMute = new Bitmap(iconStream);
@@ -243,9 +240,6 @@ namespace SetVolume
 		private void LoadImage20(object state)
 		{
 			Stream iconStream = assembly.GetManifestResourceStream("SetVolume.Resources.20.png");
-			MemoryStream ms = (MemoryStream) iconStream;
-			byte[] byteArray = ms.GetBuffer();
-			int length = (int) ms.Length;
 			image20 = new Bitmap(iconStream);
 			DoInvalidate();
 		}
@@ -253,9 +247,6 @@ namespace SetVolume
 		private void LoadImage40(object state)
 		{
 			Stream iconStream = assembly.GetManifestResourceStream("SetVolume.Resources.40.png");
-			MemoryStream ms = (MemoryStream) iconStream;
-			byte[] byteArray = ms.GetBuffer();
-			int length = (int) ms.Length;
 			image40 = new Bitmap(iconStream);
 			DoInvalidate();
 		}
@@ -263,9 +254,6 @@ namespace SetVolume
 		private void LoadImage60(object state)
 		{
 			Stream iconStream = assembly.GetManifestResourceStream("SetVolume.Resources.60.png");
-			MemoryStream ms = (MemoryStream) iconStream;
-			byte[] byteArray = ms.GetBuffer();
-			int length = (int) ms.Length;
 			image60 = new Bitmap(iconStream);
 			DoInvalidate();
 		}
@@ -273,9 +261,6 @@ namespace SetVolume
 		private void LoadImage80(object state)
 		{
 			Stream iconStream = assembly.GetManifestResourceStream("SetVolume.Resources.80.png");
-			MemoryStream ms = (MemoryStream) iconStream;
-			byte[] byteArray = ms.GetBuffer();
-			int length = (int) ms.Length;
 			image80 = new Bitmap(iconStream);
 			DoInvalidate();
 		}
@@ -283,9 +268,6 @@ namespace SetVolume
 		private void LoadImage100(object state)
 		{
 			Stream iconStream = assembly.GetManifestResourceStream("SetVolume.Resources.100.png");
-			MemoryStream ms = (MemoryStream) iconStream;
-			byte[] byteArray = ms.GetBuffer();
-			int length = (int) ms.Length;
 			image100 = new Bitmap(iconStream);
 			DoInvalidate();
 		}
@@ -858,6 +840,7 @@ namespace SetVolume
 			this.Location = new System.Drawing.Point(0, 0);
 			this.Name = "FormMain";
 			this.Text = "SetVolume";
+			this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
 			this.WindowState = System.Windows.Forms.FormWindowState.Maximized;
 			this.ResumeLayout(false);
 
