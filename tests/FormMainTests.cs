@@ -19,10 +19,10 @@ namespace SetVolume.Tests
 		/// </summary>
 		private class Dial : FormMain
 		{
-			public Image Shown { get { return imageCurrent; } }
+			public Image ShownImage { get { return imageCurrent; } }
 			public Image[] Images { get { return new Image[] { imageMute, image20, image40, image60, image80, image100 }; } }
 			public void Tap(Point p) { OnMouseUp(new MouseEventArgs(MouseButtons.Left, 1, p.X, p.Y, 0)); }
-			public void Move(Point p) { OnMouseMove(new MouseEventArgs(MouseButtons.Left, 0, p.X, p.Y, 0)); }
+			public void Drag(Point p) { OnMouseMove(new MouseEventArgs(MouseButtons.Left, 0, p.X, p.Y, 0)); }
 		}
 
 		private static readonly FormMain.Volumes[] Levels = { FormMain.Volumes.OFF, FormMain.Volumes.LOW, FormMain.Volumes.NORMAL, FormMain.Volumes.MEDIUM, FormMain.Volumes.HIGH, FormMain.Volumes.VERY_HIGH };
@@ -82,7 +82,7 @@ namespace SetVolume.Tests
 		private void AssertLevel(FormMain.Volumes level)
 		{
 			Assert.Equal(level, FormMain.Volume);
-			Assert.Same(dial.Images[Array.IndexOf(Levels, level)], dial.Shown);
+			Assert.Same(dial.Images[Array.IndexOf(Levels, level)], dial.ShownImage);
 		}
 
 		[Fact]
@@ -93,7 +93,7 @@ namespace SetVolume.Tests
 			Assert.NotNull(dial.Icon);
 			AssertLevel(FormMain.Volumes.NORMAL);
 			using (Bitmap expected = new Bitmap(typeof(FormMain).Assembly.GetManifestResourceStream("SetVolume.Resources.40.png")))
-				Assert.Equal(expected.GetPixel(0, 0), ((Bitmap)dial.Shown).GetPixel(0, 0));
+				Assert.Equal(expected.GetPixel(0, 0), ((Bitmap)dial.ShownImage).GetPixel(0, 0));
 		}
 
 		[Fact]
@@ -150,11 +150,11 @@ namespace SetVolume.Tests
 		public void DragAcrossTheArcsSetsEachLevelButNotTheCentre()
 		{
 			Start(FormMain.Volumes.OFF);
-			dial.Move(Arc(1));
+			dial.Drag(Arc(1));
 			AssertLevel(FormMain.Volumes.LOW);
-			dial.Move(Arc(5));
+			dial.Drag(Arc(5));
 			AssertLevel(FormMain.Volumes.VERY_HIGH);
-			dial.Move(Centre);
+			dial.Drag(Centre);
 			AssertLevel(FormMain.Volumes.VERY_HIGH);
 		}
 
@@ -194,7 +194,7 @@ namespace SetVolume.Tests
 		{
 			Start(FormMain.Volumes.LOW);
 			File.WriteAllText(Environment.GetEnvironmentVariable("COREDLL_VOLUME_FILE"), "0xCCCCCCCC");
-			Pump(() => dial.Shown == dial.Images[4]);
+			Pump(() => dial.ShownImage == dial.Images[4]);
 		}
 
 		[Fact]
