@@ -598,7 +598,7 @@ namespace SetVolume
 				if(imageCurrent != null)
 					backBuffer.DrawImage(imageCurrent, e.ClipRectangle, e.ClipRectangle, GraphicsUnit.Pixel);
 				else
-					backBuffer.FillRectangle(new SolidBrush(Color.Black), e.ClipRectangle);
+					backBuffer.FillRectangle(Brushes.Black, e.ClipRectangle);
 				// Composing in the back buffer and blitting once keeps repaints from flickering.
 				e.Graphics.DrawImage(backBufferBitmap, 0, 0);
 			}
