@@ -213,8 +213,7 @@ namespace SetVolume
 			// marshalled onto the UI thread.
 			if(this.InvokeRequired)
 			{
-				DoInvalidateCallback invalidateCallback = new DoInvalidateCallback(DoInvalidate);
-				this.Invoke(invalidateCallback);
+				this.Invoke(new DoInvalidateCallback(DoInvalidate));
 				return;
 			}
 
@@ -778,8 +777,7 @@ namespace SetVolume
 			try
 			{
 				Stream iconStream = assembly.GetManifestResourceStream(resourceName);
-				Icon i = new Icon(iconStream);
-				return i;
+				return new Icon(iconStream);
 			}
 			catch
 			{
