@@ -229,45 +229,45 @@ namespace SetVolume
 		/// </summary>
 		private void LoadImageMute(object state)
 		{
-			Stream iconStream = assembly.GetManifestResourceStream("SetVolume.Resources.0.png");
+			Stream imageStream = assembly.GetManifestResourceStream("SetVolume.Resources.0.png");
 			// The Bitmap reads from the resource stream, and the stream is kept alive with the
 			// image.
-			imageMute = new Bitmap(iconStream);
+			imageMute = new Bitmap(imageStream);
 			DoInvalidate();
 		}
 
 		private void LoadImage20(object state)
 		{
-			Stream iconStream = assembly.GetManifestResourceStream("SetVolume.Resources.20.png");
-			image20 = new Bitmap(iconStream);
+			Stream imageStream = assembly.GetManifestResourceStream("SetVolume.Resources.20.png");
+			image20 = new Bitmap(imageStream);
 			DoInvalidate();
 		}
 
 		private void LoadImage40(object state)
 		{
-			Stream iconStream = assembly.GetManifestResourceStream("SetVolume.Resources.40.png");
-			image40 = new Bitmap(iconStream);
+			Stream imageStream = assembly.GetManifestResourceStream("SetVolume.Resources.40.png");
+			image40 = new Bitmap(imageStream);
 			DoInvalidate();
 		}
 
 		private void LoadImage60(object state)
 		{
-			Stream iconStream = assembly.GetManifestResourceStream("SetVolume.Resources.60.png");
-			image60 = new Bitmap(iconStream);
+			Stream imageStream = assembly.GetManifestResourceStream("SetVolume.Resources.60.png");
+			image60 = new Bitmap(imageStream);
 			DoInvalidate();
 		}
 
 		private void LoadImage80(object state)
 		{
-			Stream iconStream = assembly.GetManifestResourceStream("SetVolume.Resources.80.png");
-			image80 = new Bitmap(iconStream);
+			Stream imageStream = assembly.GetManifestResourceStream("SetVolume.Resources.80.png");
+			image80 = new Bitmap(imageStream);
 			DoInvalidate();
 		}
 
 		private void LoadImage100(object state)
 		{
-			Stream iconStream = assembly.GetManifestResourceStream("SetVolume.Resources.100.png");
-			image100 = new Bitmap(iconStream);
+			Stream imageStream = assembly.GetManifestResourceStream("SetVolume.Resources.100.png");
+			image100 = new Bitmap(imageStream);
 			DoInvalidate();
 		}
 
