@@ -490,9 +490,9 @@ namespace SetVolume
 		{
 			// At OFF the index becomes -1 and the level is left unchanged. The level is then read
 			// back from the system, not assumed.
-			int volume = volumes.IndexOf(Volume) - 1;
-			if(volume >= 0)
-				Volume = volumes[volume];
+			int index = volumes.IndexOf(Volume) - 1;
+			if(index >= 0)
+				Volume = volumes[index];
 
 			currentVol = Volume;
 			imageCurrent = VolumeToImage(currentVol);
@@ -505,9 +505,9 @@ namespace SetVolume
 		{
 			// At VERY_HIGH the index reaches Count and the level stays put. A level the getter
 			// reported as OFF steps up to LOW.
-			int volume = volumes.IndexOf(Volume) + 1;
-			if(volume < volumes.Count)
-				Volume = volumes[volume];
+			int index = volumes.IndexOf(Volume) + 1;
+			if(index < volumes.Count)
+				Volume = volumes[index];
 
 			currentVol = Volume;
 			imageCurrent = VolumeToImage(currentVol);
