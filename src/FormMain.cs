@@ -700,11 +700,11 @@ namespace SetVolume
 			if(polygon.Count < 3)
 				return inside;
 
-			Point oldPoint = new Point(polygon[polygon.Count - 1].X, polygon[polygon.Count - 1].Y);
+			Point oldPoint = polygon[polygon.Count - 1];
 
 			for(int i = 0; i < polygon.Count; i++)
 			{
-				Point newPoint = new Point(polygon[i].X, polygon[i].Y);
+				Point newPoint = polygon[i];
 				if(newPoint.X > oldPoint.X)
 				{
 					p1 = oldPoint;
