@@ -29,7 +29,7 @@ namespace SetVolume
 		/// </summary>
 		public enum Volumes : int
 		{
-			OFF = 00000000,
+			OFF = 0x00000000,
 			LOW = 0x33333333,
 			NORMAL = 0x66666666,
 			MEDIUM = unchecked((int)0x99999999),
