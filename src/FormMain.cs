@@ -787,7 +787,7 @@ namespace SetVolume
 
 		#region Timer event handlers
 		/// <summary>
-		/// Timer for chacking system volume change
+		/// Timer for checking system volume change
 		/// </summary>
 		private void timerVolumeChange_Tick(object sender, EventArgs e)
 		{
